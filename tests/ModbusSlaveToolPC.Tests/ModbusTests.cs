@@ -16,7 +16,7 @@ namespace ModbusSlaveToolPC.Tests
   public class ModbusTests
   {
     // a Modbus TCP master on 127.0.0.1
-    private class Master : IDisposable
+    internal class Master : IDisposable
     {
       private readonly TcpClient client = new TcpClient();
       private ushort transaction;
@@ -60,7 +60,7 @@ namespace ModbusSlaveToolPC.Tests
       return buffer;
     }
 
-    private static frmMain ConnectTcp(out int port)
+    internal static frmMain ConnectTcp(out int port)
     {
       TcpListener free = new TcpListener(IPAddress.Loopback, 0);
       free.Start();

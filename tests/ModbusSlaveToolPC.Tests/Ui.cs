@@ -57,6 +57,11 @@ namespace ModbusSlaveToolPC.Tests
       return main.Controls.Find("txtMessage", true)[0].Text;
     }
 
+    private static Button[] Buttons(Control control)
+    {
+      return control.Controls.OfType<Button>().Concat(control.Controls.Cast<Control>().SelectMany(Buttons)).ToArray();
+    }
+
     // the next dialog of type T that opens is filled in and accepted
     public static void OnDialog<T>(Action<T> fill) where T : Form
     {
@@ -68,7 +73,8 @@ namespace ModbusSlaveToolPC.Tests
           return;
         timer.Dispose();
         fill(dialog);
-        ((IButtonControl)dialog.AcceptButton).PerformClick();
+        // Mono's common dialogs have no AcceptButton, only a button "OK"
+        (dialog.AcceptButton ?? Buttons(dialog).First(b => b.Text == "OK")).PerformClick();
       };
       timer.Start();
     }
