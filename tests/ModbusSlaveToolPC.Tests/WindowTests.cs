@@ -93,14 +93,14 @@ namespace ModbusSlaveToolPC.Tests
       frmList list = (frmList)main.MdiChildren[0];
       try
       {
-        Define(main, 1, 3, 0, 10);
+        Define(main, 1, 3, 2000, 10);
         Ui.OnDialog<frmRegisterValue>(d => { d.RegisterValue = "-2"; d.AutoIncrease = true; });
         RowMenu(list, 1, "setValueToolStripMenuItem");
-        Assert.True(GlobalData.Data_AO[1]);
+        Assert.True(GlobalData.Data_AO[2001]);
         // 0xFFFE counts on and wraps past 65535 to 0
         Assert.True(Ui.Until(() => Value(list, 1) == "1"));
 
-        Define(main, 1, 1, 0, 10);
+        Define(main, 1, 1, 2000, 10);
         Ui.OnDialog<frmWriteCoil>(d => d.AutoChange = true);
         RowMenu(list, 5, "setValueToolStripMenuItem");
         Assert.True(Ui.Until(() => Value(list, 5) == "1"));
@@ -108,8 +108,8 @@ namespace ModbusSlaveToolPC.Tests
       }
       finally
       {
-        Array.Clear(GlobalData.Data_AO, 0, 1024);
-        Array.Clear(GlobalData.Data_DO, 0, 1024);
+        Array.Clear(GlobalData.Data_AO, 0, GlobalData.Data_AO.Length);
+        Array.Clear(GlobalData.Data_DO, 0, GlobalData.Data_DO.Length);
         main.Close();
       }
     }
