@@ -54,7 +54,8 @@ namespace ModbusSlaveToolPC
       result.AppendLine($"Raw data: {string.Join(", ", data)}");
       
       // 转换为字节数组显示
-      byte[] bytes = data.SelectMany(BitConverter.GetBytes).ToArray();
+      // Each register shows high byte first, as Modbus sends it.
+      byte[] bytes = data.SelectMany(v => new[] { (byte)(v >> 8), (byte)v }).ToArray();
       result.AppendLine($"Hexadecimal: {BitConverter.ToString(bytes)}");
       
       // 解析32位整数（如果有足够的数据）

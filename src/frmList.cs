@@ -375,12 +375,13 @@ namespace ModbusSlaveToolPC
                             lvData.Items[i].SubItems[2].Text = "0";
                         break;
                 }
+                txtErrorMsg.Visible = false;
 			}
 			catch (Exception ex)
 			{
-			    // Errors are written to txtErrorMsg, which starts hidden, so the message shows
-			    // only if another part of the program makes it visible.
+			    // Errors are shown in txtErrorMsg above the rows until a refresh succeeds.
 			    txtErrorMsg.Text = ex.Message + "," + ex.GetType().Name;
+			    txtErrorMsg.Visible = true;
 			}
             // DoEvents lets the window process pending messages after each refresh.
             Application.DoEvents();
@@ -587,6 +588,7 @@ namespace ModbusSlaveToolPC
                         Description.RemoveAt(iCounter + 1);
                     }
                 }
+                df.Dispose();
             }
         }
         
@@ -637,6 +639,7 @@ namespace ModbusSlaveToolPC
                                 MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
+                        dfw.Dispose();
                         break;
                     case 2:
                         dfw = new frmWriteCoil();
@@ -663,6 +666,7 @@ namespace ModbusSlaveToolPC
                                 MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
+                        dfw.Dispose();
                         break;
                     case 3:
                         df = new frmRegisterValue();
@@ -770,6 +774,7 @@ namespace ModbusSlaveToolPC
                                             dataStore.HoldingRegisters[(ushort)(StartAddress + iCounter + 1)] = values[1];
                                         } else
                                             UpdateListViewForParsedRegister(iCounter, 7, values);
+                                        GlobalData.Data_AO[StartAddress + iCounter] = df.AutoIncrease;
                                         break;
                                     case 9:
                                         double[] temp3 = new double[] { Convert.ToDouble(df.RegisterValue) };
@@ -786,6 +791,7 @@ namespace ModbusSlaveToolPC
                                         }
                                         else
                                             UpdateListViewForParsedRegister(iCounter, 9, values);
+                                        GlobalData.Data_AO[StartAddress + iCounter] = df.AutoIncrease;
                                         break;
                                     default:
                                         break;
@@ -796,6 +802,7 @@ namespace ModbusSlaveToolPC
                                 MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
+                        df.Dispose();
                         break;
                     case 4:
                         df = new frmRegisterValue();
@@ -880,6 +887,7 @@ namespace ModbusSlaveToolPC
                                             dataStore.InputRegisters[(ushort)(StartAddress + iCounter + 1)] = values[1];
                                         } else
                                             UpdateListViewForParsedRegister(iCounter, 7, values);
+                                        GlobalData.Data_AI[StartAddress + iCounter] = df.AutoIncrease;
                                         break;
                                     case 9:
                                         double[] temp3 = new double[] { Convert.ToDouble(df.RegisterValue) };
@@ -892,6 +900,7 @@ namespace ModbusSlaveToolPC
                                             dataStore.InputRegisters[(ushort)(StartAddress + iCounter + 3)] = values[3];
                                         } else
                                             UpdateListViewForParsedRegister(iCounter, 9, values);
+                                        GlobalData.Data_AI[StartAddress + iCounter] = df.AutoIncrease;
                                         break;
                                     default:
                                         break;
@@ -902,6 +911,7 @@ namespace ModbusSlaveToolPC
                                 MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
+                        df.Dispose();
                         break;
                 }
             }
@@ -1112,7 +1122,9 @@ namespace ModbusSlaveToolPC
         void HexToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
-            // This needs a selected row. SelectedIndices[0] throws when nothing is selected.
+            // Nothing is selected after a right-click on empty space.
+            if (lvData.SelectedIndices.Count == 0)
+                return;
             iCounter = lvData.SelectedIndices[0];
             // Only the type is recorded here. The shown value changes at the next ListUpdate.
             DataTypeList[iCounter] = 0;
@@ -1122,6 +1134,8 @@ namespace ModbusSlaveToolPC
         void BitIntToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 1;
             lvData.Items[iCounter].SubItems[4].Text = "16 Bit Int";
@@ -1130,6 +1144,8 @@ namespace ModbusSlaveToolPC
         void BitUnsignedIntToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 2;
             lvData.Items[iCounter].SubItems[4].Text = "16 Bit Uint";
@@ -1138,17 +1154,21 @@ namespace ModbusSlaveToolPC
         void BitIntToolStripMenuItemClick2(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0 || lvData.SelectedIndices[0] + 1 >= lvData.Items.Count)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 3;
             lvData.Items[iCounter].SubItems[4].Text = "32 Bit Int";
-            // The next row is marked as the second half of the 32-bit value. This needs a row
-            // below the selected one.
+            // The next row is marked as the second half of the 32-bit value. The last row is
+            // refused above.
             lvData.Items[iCounter+1].SubItems[4].Text = "-";
         }
 
         void BitUnsighedIntToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0 || lvData.SelectedIndices[0] + 1 >= lvData.Items.Count)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 5;
             lvData.Items[iCounter].SubItems[4].Text = "32 Bit Uint";
@@ -1158,6 +1178,8 @@ namespace ModbusSlaveToolPC
         void FloatToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0 || lvData.SelectedIndices[0] + 1 >= lvData.Items.Count)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 7;
             lvData.Items[iCounter].SubItems[4].Text = "32 Bit Float";
@@ -1167,10 +1189,12 @@ namespace ModbusSlaveToolPC
         void BitDoubleToolStripMenuItemClick(object sender, System.EventArgs e)
         {
             int iCounter = 0;
+            if (lvData.SelectedIndices.Count == 0 || lvData.SelectedIndices[0] + 3 >= lvData.Items.Count)
+                return;
             iCounter = lvData.SelectedIndices[0];
             DataTypeList[iCounter] = 9;
             lvData.Items[iCounter].SubItems[4].Text = "64 Bit Double";
-            // A double covers the next three rows, which must all exist.
+            // A double covers the next three rows, refused above when they don't exist.
             lvData.Items[iCounter+1].SubItems[4].Text = "-";
             lvData.Items[iCounter+2].SubItems[4].Text = "-";
             lvData.Items[iCounter+3].SubItems[4].Text = "-";

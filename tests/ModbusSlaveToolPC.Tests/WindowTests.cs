@@ -66,6 +66,13 @@ namespace ModbusSlaveToolPC.Tests
       RowMenu(list, 0, "bitIntToolStripMenuItem1");
       RowMenu(list, 2, "floatToolStripMenuItem");
       RowMenu(list, 4, "hexToolStripMenuItem");
+      // a format on empty space, or one that runs past the last row, changes nothing
+      list.lvData.SelectedItems.Clear();
+      list.lvData.ContextMenuStrip.Items.Find("hexToolStripMenuItem", false)[0].PerformClick();
+      RowMenu(list, 9, "floatToolStripMenuItem");
+      RowMenu(list, 7, "bitDoubleToolStripMenuItem");
+      Assert.Equal(1, list.DataTypeList[9]);
+      Assert.Equal(1, list.DataTypeList[7]);
       string[] entries = { "-65538", "2.5", "BEEF" };
       for (int i = 0; i < entries.Length; i++)
       {
