@@ -351,15 +351,15 @@ namespace ModbusSlaveToolPC
                         // cInputRegister selects the input table and cHoldingRegister the holding
                         // table. The same two constants also pick CoilInputs and CoilDiscretes for
                         // the bit tables.
-                        usrData = GetDataStore((int)cInputRegister, StartAddress_base0, DataLength);
+                        usrData = GetDataStore(cInputRegister, StartAddress_base0, DataLength);
                         SwitchDisplay(usrData);
                         break;
                     case 3:
-                        usrData = GetDataStore((int)cHoldingRegister, StartAddress_base0, DataLength);
+                        usrData = GetDataStore(cHoldingRegister, StartAddress_base0, DataLength);
                         SwitchDisplay(usrData);
                         break;
                     case 2:
-                        boolData = GetDataStoreBool((int)cInputRegister, StartAddress_base0, DataLength);
+                        boolData = GetDataStoreBool(cInputRegister, StartAddress_base0, DataLength);
                         for (int i = 0; i < DataLength; i++)
                         if (boolData[i])
                             lvData.Items[i].SubItems[2].Text = "1";
@@ -367,7 +367,7 @@ namespace ModbusSlaveToolPC
                             lvData.Items[i].SubItems[2].Text = "0";
                         break;
                     case 1:
-                        boolData = GetDataStoreBool((int)cHoldingRegister, StartAddress_base0, DataLength);
+                        boolData = GetDataStoreBool(cHoldingRegister, StartAddress_base0, DataLength);
                         for (int i = 0; i < DataLength; i++)
                         if (boolData[i])
                             lvData.Items[i].SubItems[2].Text = "1";
@@ -674,8 +674,7 @@ namespace ModbusSlaveToolPC
                         df.Location = new Point(xLocate, yLocate);
                         df.OutputEnable = true;
                         df.RegisterValue = lvData.Items[iCounter].SubItems[2].Text;
-                        // The cast assumes Data_AO holds a bool at this absolute address.
-                        df.AutoIncrease = (bool)GlobalData.Data_AO[StartAddress + iCounter];
+                        df.AutoIncrease = GlobalData.Data_AO[StartAddress + iCounter];
                         df.ShowDialog();
                         if (df.DialogResult == DialogResult.OK)
                         {
@@ -810,7 +809,7 @@ namespace ModbusSlaveToolPC
                         df.Location = new Point(xLocate, yLocate);
                         df.OutputEnable = true;
                         df.RegisterValue = lvData.Items[iCounter].SubItems[2].Text;
-                        df.AutoIncrease = (bool)GlobalData.Data_AI[StartAddress + iCounter];
+                        df.AutoIncrease = GlobalData.Data_AI[StartAddress + iCounter];
                         df.ShowDialog();
                         if (df.DialogResult == DialogResult.OK)
                         {
