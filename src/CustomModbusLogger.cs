@@ -111,8 +111,6 @@ namespace ModbusSlaveToolPC
       // 只记录Trace和Information级别
       if (level == LoggingLevel.Trace | level == LoggingLevel.Information)
       {
-        // levelStr is computed but never written into the output line.
-        string levelStr = level.ToString().ToUpper();
         debugOutputCallback?.Invoke($"[{DateTime.Now:HH:mm:ss.fff}] {message}");
       }
     }

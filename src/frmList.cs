@@ -298,10 +298,7 @@ namespace ModbusSlaveToolPC
 
         private void SetColumnsTitle()
         {
-            // Column 1 is set to 120 and then to 100, so it ends at 100.
             lvData.Columns[0].Width = 100;
-            lvData.Columns[1].Width = 120;
-            
             lvData.Columns[1].Width = 100;
             lvData.Columns[3].Width = 200;
             lvData.Columns[4].Width = 150;
